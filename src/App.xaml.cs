@@ -1,0 +1,4 @@
+namespace TestRec {
+    public partial class App : System.Windows.Application {
+    }
+}

@@ -64,6 +64,7 @@ namespace TestRec
             ptStartMove = e.GetPosition(this);
             mgnStartMove = Process.Margin;
             dragMove = true;
+            Process.CaptureMouse();
         }
 
         private void Process_MouseMove(object sender, MouseEventArgs e)
@@ -84,6 +85,7 @@ namespace TestRec
         private void Process_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             dragMove = false;
+            Process.ReleaseMouseCapture();
         }
 
         private void button_Click(object sender, RoutedEventArgs e)

@@ -1,4 +1,12 @@
-namespace TestRec {
-    public partial class App : System.Windows.Application {
+using System.Windows;
+
+namespace TestRec
+{
+    /// <summary>
+    /// App.xaml에 대한 상호 작용 논리
+    /// </summary>
+    public partial class App : Application
+    {
+
     }
 }

@@ -203,8 +203,6 @@ namespace TestRec
 
         public void CalculateProcessLine()
         {
-            double radius = Wafer.Width / 2;
-            double realCenter = 50;
             double interval = 1;
             List<UIElement> deleteItemlist = new List<UIElement>();
             // Earlier scan lines carry the Uid "Process" and are collected first. Removing them
@@ -296,11 +294,8 @@ namespace TestRec
                 cnt++;
             }
 
-            double jumpX = 0;
             double jumpY = 0;
 
-            double markX = 0;
-            double markY = 0;
             textBox.Clear();
             // A JUMP always precedes its MARK in dataArray. Each MARK therefore draws from the Y
             // of the latest jump to its own Y.
@@ -310,15 +305,11 @@ namespace TestRec
 
                 if (co.ScanMode == ScanMode.JUMP)
                 {
-                    jumpX = co.X;
                     jumpY = co.Y;
                 }
                 else
                 {
-                    markX = co.X;
-                    markY = co.Y;
-
-                    AddProcessLine(markX, jumpY, markY);
+                    AddProcessLine(co.X, jumpY, co.Y);
                 }
             }
         }
@@ -327,11 +318,9 @@ namespace TestRec
         public double GetEllipsPositionY(double x, double y)
         {
             double radius = Wafer.Width / 2;
-            double realCenter = 50;
-            double ellipseY = 0;
 
             // Half the chord height at x. This is NaN when |x| exceeds the radius.
-            ellipseY = Math.Sqrt(Math.Pow(radius, 2) - Math.Pow(x, 2));
+            double ellipseY = Math.Sqrt(Math.Pow(radius, 2) - Math.Pow(x, 2));
 
             // Only the sign of y is used, to pick the upper or lower arc. Example: radius 150, x
             // 90, y -10 gives -120.
@@ -348,7 +337,6 @@ namespace TestRec
             rectLine.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
             rectLine.Fill = _processColor;
             rectLine.Width = 1;
-            double lineY =0;
 
             // Grid margins measure Top downward from the window, so the top of the bar is Center.Y
             // minus the higher of the two y values. Example: startY -10, endY 40 gives height 50
@@ -356,14 +344,12 @@ namespace TestRec
             if (startY < endY)
             {
                 rectLine.Height = endY - startY;
-                lineY = rectLine.Height - startY;
                 rectLine.Margin = new Thickness(Center.X + lineX, Center.Y - startY - rectLine.Height, 0, 0);
             }
             else
             {
                 rectLine.Height = startY - endY;
-                lineY = startY;
-                rectLine.Margin = new Thickness(Center.X + lineX, Center.Y - lineY, 0, 0);
+                rectLine.Margin = new Thickness(Center.X + lineX, Center.Y - startY, 0, 0);
             }
 
 
@@ -382,10 +368,6 @@ namespace TestRec
             double leftLine = Process.Margin.Left - Center.X;
             double topLine = Center.Y - Process.Margin.Top;
             double rightLine = leftLine + Process.Width;
-            double bottomLine = topLine - Process.Height;
-
-            double lineX = Process.Width;
-            double lineY = Process.Height;
 
             StartX = 0;
             StartY = 0;

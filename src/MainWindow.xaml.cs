@@ -29,9 +29,9 @@ namespace TestRec
         }
         public enum ScanMode { JUMP, MARK }
 
-        private System.Windows.Media.SolidColorBrush _collisionColor;
-        private System.Windows.Media.SolidColorBrush _uncollisionColor;
-        private System.Windows.Media.SolidColorBrush _processColor;
+        private SolidColorBrush _collisionColor;
+        private SolidColorBrush _uncollisionColor;
+        private SolidColorBrush _processColor;
 
         bool dragMove = false;
         Point ptStartMove;
@@ -51,9 +51,9 @@ namespace TestRec
         {
             InitializeComponent();
 
-            this._collisionColor = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Red);
-            this._uncollisionColor = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White);
-            this._processColor = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.CadetBlue);
+            this._collisionColor = new SolidColorBrush(Colors.Red);
+            this._uncollisionColor = new SolidColorBrush(Colors.White);
+            this._processColor = new SolidColorBrush(Colors.CadetBlue);
         }
 
 
@@ -331,10 +331,10 @@ namespace TestRec
 
         public void AddProcessLine(double lineX, double startY, double endY)
         {
-            System.Windows.Shapes.Rectangle rectLine = new System.Windows.Shapes.Rectangle();
+            Rectangle rectLine = new Rectangle();
             rectLine.Uid = "Process";
-            rectLine.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-            rectLine.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
+            rectLine.VerticalAlignment = VerticalAlignment.Top;
+            rectLine.HorizontalAlignment = HorizontalAlignment.Left;
             rectLine.Fill = _processColor;
             rectLine.Width = 1;
 
